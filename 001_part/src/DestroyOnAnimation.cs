@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class DestroyOnAnimation : MonoBehaviour {
+	
+	public AnimationClip clip;
+	
+	private float fadeTime;
+	private float timing;
+
+	private Material textMat;
+	private Color temp;
+	
+	public void Start()
+	{
+		fadeTime = clip.length;
+		textMat = GetComponentInChildren<MeshRenderer>().material;
+		temp = textMat.GetColor ("_TintColor");
+	}
+	
+	public void Update()
+	{
+		// Alpha fades linearly from the starting tint alpha to zero over the clip's length. For
+		// example, halfway through a 2 s clip the alpha is half.
+		if (timing < fadeTime && animation.isPlaying) {
+			textMat.SetColor("_TintColor", new Color(temp.r, temp.g, temp.b, (1.0f - (timing / fadeTime))*temp.a));
+			timing += Time.deltaTime;
+		}
+	}
+	
+	public void DestroyThis()
+	{
+		Destroy(gameObject);
+	}
+}

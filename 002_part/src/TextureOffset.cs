@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TextureOffset : MonoBehaviour
+{
+    public float scrollSpeed;
+
+    public TextureOffset()
+    {
+        this.scrollSpeed = 0.25f;
+    }
+
+    /// <summary>
+    /// Offset comes from total time, so the scroll rate does not depend on the update rate.
+    /// </summary>
+    public void FixedUpdate()
+    {
+        float num = Time.time * this.scrollSpeed;
+        ((Component) this).renderer.material.mainTextureOffset = new Vector2(num, num);
+    }
+
+    public void Main()
+    {
+    }
+}
