@@ -77,15 +77,14 @@ public class DynamicObstacle : MonoBehaviour {
 	//Shifts the model up from the origial position untill a target height is obatained.
 	public void PopUpFromGround() {
 		float dist = _popupSpeed * Time.deltaTime;
-		_totalDistPopped+=dist;
 		// Near the top, the last step is cut to the remaining height so the obstacle stops at
-		// _popupHeight. Because the step was already added to the total, the final step can fall
-		// short of the target.
+		// _popupHeight.
 		if(_totalDistPopped+dist > _popupHeight)
 		{
 			dist = _popupHeight - _totalDistPopped;
 			_donePopping = true;
 		}
+		_totalDistPopped+=dist;
 		trans.Translate(trans.up * dist,Space.World);
 	}
 }

@@ -272,7 +272,7 @@ public class TunnelController : MonoBehaviour
     // the position in space where the next segment of tunnel is going to be spawned
     private static Vector3 _spawnPos;
     // the position of this tunnel in space
-    private static Vector3 _forward;
+    private static Vector3 _forward = Vector3.forward;
 
     // body of the player
     public static GameObject _Player;
@@ -292,13 +292,13 @@ public class TunnelController : MonoBehaviour
     // CLASS VARIABLES
 
     // length of tunnel segment
-    public static float _SegLength;
+    public static float _SegLength = 30.0f;
     // radius of the tunnel
-    public static float _TunnelRadius;
+    public static float _TunnelRadius = 10.0f;
     // the radius of the player object
-    public static float _PlayerRadius;
+    public static float _PlayerRadius = 8.0f;
     // length of each box that makes up the walls of the tunnel
-    public static float _ObstSize;
+    public static float _ObstSize = 3.0f;
 
     //terrain stuff
     public GameObject WaterTunnel;

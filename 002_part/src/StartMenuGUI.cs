@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 [Serializable]
 [ExecuteInEditMode]
-public class MainMenuGUI : MonoBehaviour
+public class StartMenuGUI : MonoBehaviour
 {
     public GUISkin gSkin;
 
@@ -21,7 +21,7 @@ public class MainMenuGUI : MonoBehaviour
 
     public bool creditsBool;
 
-    public MainMenuGUI()
+    public StartMenuGUI()
     {
         this.menuBool = true;
         this.aboutBool = false;
