@@ -234,6 +234,8 @@ public class CameraController : MonoBehaviour
     {
         _PlayerController = obj;
         _PlayerLink = _PlayerController.gameObject;
+        // The camera rides on the player until PlayerDied unparents it.
+        transform.parent = _PlayerLink.transform;
     }
     public void SetTunnelLink(TunnelController obj)
     {
