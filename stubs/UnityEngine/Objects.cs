@@ -72,7 +72,6 @@ namespace UnityEngine
 			foreach (Type t in components)
 				AddComponent(t);
 		}
-		public GameObject() : this("New Game Object") { }
 
 		public Transform transform { get { return _transform; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -143,7 +142,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
