@@ -263,9 +263,10 @@ public class StartSceneTests : EngineTest {
 		Assert.Equal ( 1, view.GetMode () );
 		foreach ( int mode in new[] { 2, 3, 1 } ) {
 			Engine.Hold ( "f" );
-			Frames ( 1 );
+			// Held through the change lock (0.5 s), it changes the view once.
+			Frames ( 20 );
 			Engine.Release ( "f" );
-			Frames ( 1 );
+			Frames ( 10 );
 			Assert.Equal ( mode, view.GetMode () );
 		}
 	}
@@ -290,6 +291,7 @@ public class StartSceneTests : EngineTest {
 		Assert.False ( AudioListener.pause || grey.enabled );
 		Assert.DoesNotContain ( "label: Paused", Engine.Drawn );
 		Assert.True ( pc.transform.position.z > z );
+		Assert.False ( float.IsNaN ( TunnelController.Camera.transform.position.z ) );
 	}
 
 	[Fact]

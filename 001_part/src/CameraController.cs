@@ -32,7 +32,7 @@ public class CameraController : MonoBehaviour
     float _playerRotSpeed;
     float _deadLR;
     float _cameraChangeTime;
-    float _cameraChangeDelay;
+    float _cameraChangeDelay = 0.5f;
     //Reference value as to whether or not the player is dead 
     bool _isDead;
     bool _changingCamera;
@@ -76,8 +76,7 @@ public class CameraController : MonoBehaviour
             if (_cameraChangeTime >= 0)
             {
 				// The blend rate is deltaTime divided by a quarter of the delay, so the camera
-				// mostly reaches the offset early in the change window. A zero delay makes the
-				// rate infinite.
+				// mostly reaches the offset early in the change window.
 				transform.localPosition = Vector3.Lerp(transform.localPosition, GetCurrentOffset(), Time.deltaTime/ (_cameraChangeDelay * .25f));
 				_cameraChangeTime -= Time.deltaTime;
             }
