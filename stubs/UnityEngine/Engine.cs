@@ -152,13 +152,13 @@ namespace UnityEngine
 
 		static IEnumerable<MonoBehaviour> Running()
 		{
-			return Live().SelectMany(g => g.components.OfType<MonoBehaviour>().Where(b => b.enabled).ToArray());
+			return Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
 		}
 
 		static void CallAll(string method)
 		{
 			foreach (MonoBehaviour b in Running().Where(b => b.started).ToArray())
-				if (b && b.enabled && b.gameObject.activeInHierarchy)
+				if (b.enabled && b.gameObject.activeInHierarchy)
 					Call(b, method, null);
 		}
 
