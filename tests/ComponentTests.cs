@@ -10,12 +10,6 @@ public class ComponentTests : EngineTest {
 			.Where ( g => g.name == template.name + "(Clone)" ).ToArray ();
 	}
 
-	static GameObject Live ( string name, params System.Type[] types ) {
-		GameObject o	= Make ( name, types );
-		o.active	= true;
-		return o;
-	}
-
 	[Fact]
 	public void AirCylinderLaysPointsAroundACircleWithItsOwnMaterial () {
 		GameObject o	= Make ( "Air", typeof ( AirCylinder ), typeof ( LineRenderer ) );
@@ -45,7 +39,7 @@ public class ComponentTests : EngineTest {
 
 	[Fact]
 	public void CameraFacingBillboardTakesTheCamerasTurnedRotation () {
-		GameObject cam	= Live ( "Cam", typeof ( Camera ) );
+		GameObject cam	= new GameObject ( "Cam", typeof ( Camera ) );
 		cam.transform.rotation	= Quaternion.Euler ( 10, 20, 0 );
 		GameObject o	= Make ( "Board", typeof ( CameraFacingBillboard ) );
 		o.GetComponent<CameraFacingBillboard> ().m_Camera = cam.GetComponent<Camera> ();
@@ -109,7 +103,7 @@ public class ComponentTests : EngineTest {
 
 	[Fact]
 	public void EssenceIsRemovedOnce30BehindThePlayer () {
-		TunnelController._Player	= Live ( "Player" );
+		TunnelController._Player	= new GameObject ( "Player" );
 		GameObject o	= Make ( "Essence", typeof ( Essence ), typeof ( MeshRenderer ), typeof ( Light ) );
 		o.transform.position	= new Vector3 ( 0, -8, 10 );
 		o.active	= true;
@@ -210,7 +204,7 @@ public class ComponentTests : EngineTest {
 	public void RandomFlipTurnsNoneOrHalfAboutY () {
 		bool flipped = false, kept = false;
 		for ( int i = 0; i < 200 && !( flipped && kept ); i++ ) {
-			GameObject o	= Live ( "Rock", typeof ( RandomFlip ) );
+			GameObject o	= new GameObject ( "Rock", typeof ( RandomFlip ) );
 			Frames ( 1 );
 			Vector3 f	= o.transform.rotation * Vector3.forward;
 			Assert.Equal ( Vector3.up, o.transform.rotation * Vector3.up );
@@ -236,8 +230,8 @@ public class ComponentTests : EngineTest {
 
 	[Fact]
 	public void SimpleObjectGoesOnceThePlayerHasComeNearAndPassedBeyond20 () {
-		TunnelController._Player	= Live ( "Player" );
-		GameObject o	= Live ( "Thing", typeof ( SimpleObject ) );
+		TunnelController._Player	= new GameObject ( "Player" );
+		GameObject o	= new GameObject ( "Thing", typeof ( SimpleObject ) );
 		o.transform.position	= new Vector3 ( 0, 0, 50 );
 		Frames ( 2 );
 		TunnelController._Player.transform.position	= new Vector3 ( 0, 0, 40 );
@@ -274,7 +268,7 @@ public class ComponentTests : EngineTest {
 		Assert.Equal ( 0.3f, one.SFX.volume );
 		Assert.True ( one.SFX.isPlaying );
 
-		SFXTestManager many	= Live ( "SFX", typeof ( SFXTestManager ) ).GetComponent<SFXTestManager> ();
+		SFXTestManager many	= new GameObject ( "SFX", typeof ( SFXTestManager ) ).GetComponent<SFXTestManager> ();
 		many.essenceCollection	= clips[0];
 		many.obstacleHit	= clips[1];
 		many.stargateHit	= clips[2];
@@ -353,7 +347,7 @@ public class ComponentTests : EngineTest {
 	public void RockSpawnerSpawnsBatchesInRangeAndPushesThemDown () {
 		GameObject o	= Make ( "Spawner", typeof ( RockSpawner ) );
 		RockSpawner rs	= o.GetComponent<RockSpawner> ();
-		rs.spawnLoc	= rs.eLoc = Live ( "Spot" ).transform;
+		rs.spawnLoc	= rs.eLoc = new GameObject ( "Spot" ).transform;
 		rs.spawnLoc.position	= new Vector3 ( 10, 5, 20 );
 		rs.spawnGO	= Engine.Template ( "Rock", typeof ( Rigidbody ) );
 		rs.spawnRangeX	= new RockSpawner.RangeSet { rMin = -2, rMax = 2 };

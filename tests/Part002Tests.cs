@@ -4,17 +4,11 @@ using Xunit;
 /// <summary>The 002 scripts: the start menu, the procedural terrain and the small effects.</summary>
 public class Part002Tests : EngineTest {
 
-	static GameObject Run ( params System.Type[] types ) {
-		GameObject o	= Make ( "Thing", types );
-		o.active	= true;
-		return o;
-	}
-
 	[Fact]
 	public void StartMenuPlayLoadsProto () {
 		bool loaded	= false;
 		Engine.Scenes["Proto"]	= () => loaded = true;
-		Run ( typeof ( StartMenuGUI ) );
+		new GameObject ( "Menu", typeof ( StartMenuGUI ) );
 		Engine.Click ( "PLAY" );
 		Frames ( 1 );
 		Assert.True ( loaded );
@@ -22,7 +16,7 @@ public class Part002Tests : EngineTest {
 
 	[Fact]
 	public void StartMenuAboutAndCreditsReturnToTheMainScreen () {
-		Run ( typeof ( StartMenuGUI ) );
+		new GameObject ( "Menu", typeof ( StartMenuGUI ) );
 		foreach ( string screen in new[] { "ABOUT", "Credits" } ) {
 			Engine.Click ( screen.ToUpper () );
 			Frames ( 2 );
@@ -36,7 +30,7 @@ public class Part002Tests : EngineTest {
 
 	[Fact]
 	public void StartMenuQuitEndsTheRunOffAWebPlayer () {
-		Run ( typeof ( StartMenuGUI ) );
+		new GameObject ( "Menu", typeof ( StartMenuGUI ) );
 		Engine.Click ( "QUIT" );
 		Frames ( 1 );
 		Assert.True ( Engine.Quit );
