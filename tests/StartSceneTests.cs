@@ -111,7 +111,12 @@ public class StartSceneTests : EngineTest {
 		Assert.Equal ( new[] { a.Zone, a.Zone, b.Zone }, TunnelController.CurrentZones );
 		Assert.NotEqual ( a.Zone, b.Zone );
 		int early	= Segments ( a ).Length;
-		Frames ( 150 );
+		// The camera stays inside the tunnel, the start shake included.
+		for ( int i = 0; i < 150; i++ ) {
+			Vector3 cam	= TunnelController.Camera.transform.position;
+			Assert.InRange ( new Vector3 ( cam.x, cam.y, 0 ).magnitude, 0, TunnelController._TunnelRadius );
+			Frames ( 1 );
+		}
 		Assert.True ( early < Segments ( a ).Length );
 		Assert.NotEmpty ( Object.FindObjectsOfType ( typeof ( DynamicObstacle ) ) );
 		Assert.NotEmpty ( Named ( new[] { "", "Water", "Air", "Earth", "Fire" }[a.Zone] + "Static" ) );

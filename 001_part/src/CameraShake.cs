@@ -15,7 +15,7 @@ public class CameraShake : MonoBehaviour {
     void Start()
     {
         // These are overwritten by StartShake before each shake.
-        savePos = toNoise.position;
+        savePos = toNoise.localPosition;
         resetPos = toNoise.localPosition;
     }
 
