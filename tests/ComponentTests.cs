@@ -357,6 +357,7 @@ public class ComponentTests : EngineTest {
 		rs.spawnNum	= 3;
 		rs.timerSpawn	= true;
 		rs.rForceDown	= 5;
+		rs.randOffSpawn	= true;
 		o.active	= true;
 		Frames ( 1 );
 		// Start's batch, and Update's first, as the timer starts run out.
@@ -372,10 +373,13 @@ public class ComponentTests : EngineTest {
 			Assert.True ( r.velocity.y < 0 );
 		} );
 
-		float before	= rocks[1].velocity.y;
+		// Turned rocks are pushed along the spawner's down only.
+		Vector3 before	= rocks[1].velocity;
 		Object.Destroy ( rocks[0].gameObject );
 		Frames ( 2 );
-		Assert.True ( rocks[1].velocity.y < before );
+		Assert.Equal ( before.x, rocks[1].velocity.x, 4 );
+		Assert.Equal ( before.z, rocks[1].velocity.z, 4 );
+		Assert.True ( rocks[1].velocity.y < before.y );
 		// Nothing outside shows the list: the stand-in does not throw on a destroyed rigidbody.
 		object list	= typeof ( RockSpawner ).GetField ( "spawnArray", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue ( rs );
 		Assert.Equal ( 8, ( (System.Collections.IList) list ).Count );

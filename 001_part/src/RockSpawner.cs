@@ -70,7 +70,7 @@ public partial class RockSpawner : MonoBehaviour {
 			} else {
 				// A constant push along this spawner's local down direction, scaled by rForceDown
 				// and applied every physics step.
-				spawnArray[i].AddRelativeForce(transform.TransformDirection(0,-1,0)*rForceDown);
+				spawnArray[i].AddForce(transform.TransformDirection(0,-1,0)*rForceDown);
 			}
 		}
 	}
