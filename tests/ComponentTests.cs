@@ -290,12 +290,11 @@ public class ComponentTests : EngineTest {
 		Scenes.Register ();
 		Engine.Scenes["Proto"] ();
 		Frames ( 1 );
-		// The scene's own zones use the same elements: clear them away first.
+		// The scene's own zones use the same elements: clear them away first, essence and all.
 		foreach ( TunnelZone z in Object.FindObjectsOfType ( typeof ( TunnelZone ) ) )
 			z.DeleteZone ();
-		foreach ( Essence e in Object.FindObjectsOfType ( typeof ( Essence ) ) )
-			Object.Destroy ( e.gameObject );
 		Frames ( 1 );
+		Assert.Empty ( Object.FindObjectsOfType ( typeof ( Essence ) ) );
 
 		TunnelController tc	= GameObject.Find ( "TunnelGenerator" ).GetComponent<TunnelController> ();
 		ZoneElements el	= tc.GetElements ( TunnelController.Zone );
@@ -327,6 +326,10 @@ public class ComponentTests : EngineTest {
 		Assert.Equal ( new Vector3 ( 0, -10, s + 30 * n - 15 ), Clones ( zone.StarGate ).Single ().transform.position );
 		Assert.Equal ( new Vector3 ( 0, 0, s + 30 * n ), waypoint.transform.position );
 		Assert.Empty ( Engine.Errors );
+
+		zone.DeleteZone ();
+		Frames ( 1 );
+		Assert.Empty ( Clones ( el.Collectible ) );
 	}
 
 	[Fact]

@@ -267,6 +267,8 @@ public class TunnelZone : MonoBehaviour {
 		if(!_mainMenu)
 			foreach(GameObject obj in _obstacles)
 				Destroy(obj);
+		foreach(GameObject obj in _essence)
+			Destroy(obj);
 		
 		Destroy(_gate);
 		Destroy(this.gameObject);

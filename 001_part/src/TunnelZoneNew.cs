@@ -167,15 +167,19 @@ public class TunnelZoneNew : MonoBehaviour {
 		foreach(GameObject o in _tunnel){
 			Destroy(o);
 		}
-		// The menu variant never created obstacles.
+		// The menu variant never created obstacles or essence.
 		if(!_mainMenu){
 			foreach(GameObject o in _obstacles){
+				Destroy(o);
+			}
+			foreach(GameObject o in _essence){
 				Destroy(o);
 			}
 		}
 
 		
 		Destroy(_gate);
+		Destroy(waypoint);
 			
 		Destroy(gameObject);
 		Destroy(this);
