@@ -330,6 +330,14 @@ public class ComponentTests : EngineTest {
 		zone.DeleteZone ();
 		Frames ( 1 );
 		Assert.Empty ( Clones ( el.Collectible ) );
+
+		// Elements with no tunnel still get their obstacles.
+		tc.WaterTunnel	= tc.AirTunnel = tc.EarthTunnel = tc.FireTunnel = null;
+		zone	= ( (GameObject) Object.Instantiate ( template ) ).GetComponent<TunnelZoneNew> ();
+		zone.SetTunnelLink ( tc );
+		Frames ( 1 );
+		Assert.Empty ( Engine.Errors );
+		Assert.True ( Clones ( zone._elements.StaticObject ).Length > 1 );
 	}
 
 	[Fact]

@@ -538,7 +538,7 @@ public class TunnelZone : MonoBehaviour {
 			tp = DetermineSpawnPoint();
 			// Grass is placed at the first drawn point, before the static point may be redrawn,
 			// and is not recorded in the grid.
-			if(_elements.Tunnel.name == "Cylinder_earth")
+			if(_elements.Tunnel != null && _elements.Tunnel.name == "Cylinder_earth")
 				CreateGrass( tp );
 			while( !AddStaticGridPoint( tp ) ){
 				

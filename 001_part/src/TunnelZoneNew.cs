@@ -285,7 +285,7 @@ public class TunnelZoneNew : MonoBehaviour {
 			ret = DetermineSpawnPoint();
 			
 			// Grass only in this tunnel type, at the first pick, before any overlap check.
-			if(_elements.Tunnel.name == "Cylinder_earth") {
+			if(_elements.Tunnel != null && _elements.Tunnel.name == "Cylinder_earth") {
 				CreateGrass(ret);
 			}
 			
