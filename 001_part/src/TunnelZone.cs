@@ -159,7 +159,6 @@ public class TunnelZone : MonoBehaviour {
 			//after the first quarter of the segments add a time delay per segment
 			if(i > Mathf.Round((_totalSegments / 4))){
 				float timer = Time.time;
-				// WaitForNextTunnel ignores its argument and always waits 0.25 seconds.
 				yield return StartCoroutine(WaitForNextTunnel(0.2f));
 				timer = Time.time - timer;
 			}
@@ -187,9 +186,9 @@ public class TunnelZone : MonoBehaviour {
 	/// It is used to not create all tunnel segments at once.
 	/// </summary>
 	/// <returns>The for next tunnel segment.</returns>
-	/// <param name="t">requested time to wait (the delay is fixed)</param>
+	/// <param name="t">requested time to wait</param>
 	IEnumerator WaitForNextTunnel(float t){
-		yield return new WaitForSeconds(0.25f);
+		yield return new WaitForSeconds(t);
 	}
 	
 	/// <summary>

@@ -154,7 +154,7 @@ public class TunnelZoneNew : MonoBehaviour {
 
 	IEnumerator WaitForNextTunnel(float t){
 		
-		yield return new WaitForSeconds(0.25f);
+		yield return new WaitForSeconds(t);
 	}
 	
 	void CombineTunnelMeshes() {
