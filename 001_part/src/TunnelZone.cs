@@ -223,8 +223,7 @@ public class TunnelZone : MonoBehaviour {
 		
 		//get first non-null mesh
 		int first = -1;
-		// m counts only the meshes actually stored, so combine may end with unused default entries
-		// after position m.
+		// m counts only the meshes actually stored; combine is cut to that count after the loop.
 		for (int i = 0; i < meshFilters.Length; i++) {
 			if(meshFilters[i].sharedMesh == null)
 				continue;
@@ -245,6 +244,7 @@ public class TunnelZone : MonoBehaviour {
 		}
 		
 		//combine stored meshes and assign them to parent meshFilter
+		System.Array.Resize(ref combine, m);
 		meshFilter.mesh.CombineMeshes(combine);
 
 		
