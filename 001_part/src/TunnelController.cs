@@ -72,9 +72,9 @@ public class TunnelController : MonoBehaviour
         _zone = 5;
 
         // find the next zone
-        _currentZone = CreateZone();
+        _lastZone = CreateZone();
         // Start calls CreateZone three times and DetermineNextZone once more, so _NumZones is 3
-        // after Start and the first zone object is replaced without being deleted.
+        // after Start; the first zone stands as the last zone and is deleted at the first pass.
         DetermineNextZone();
 
         // create the next two zones that will be used
