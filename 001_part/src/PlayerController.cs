@@ -304,9 +304,9 @@ public class PlayerController : MonoBehaviour {
 						PlayerDied();
 					}
 					else {
-						// Each pass draws a new value and walks the four spheres in quarter bands.
-						// The loop ends only when it hits an active sphere, which the check above
-						// guarantees exists.
+						// Each pass draws a new value; its quarter band picks the sphere to start
+						// from, and the walk goes on to the next active one in the order earth,
+						// fire, water, wind. A draw that walks past wind draws again.
 						while ( true ) {
 							float r = Random.value;
 							float chance = 0.25f;	
@@ -316,24 +316,24 @@ public class PlayerController : MonoBehaviour {
 									popupRef.LoseLife(_earthSphere.transform.position);
 									break;
 								}
-								chance += 0.25f;
 							}
+							chance += 0.25f;
 							if(r < chance) {
 								if(_fireSphere.active) {
 									_fireSphere.active	= false;
 									popupRef.LoseLife(_fireSphere.transform.position);
 									break;
 								}
-								chance += 0.25f;
 							}
+							chance += 0.25f;
 							if(r < chance) {
 								if(_waterSphere.active) {
 									_waterSphere.active	= false;
 									popupRef.LoseLife(_waterSphere.transform.position);
 									break;
 								}
-								chance += 0.25f;
 							}
+							chance += 0.25f;
 							if(r < chance) {
 								if(_windSphere.active) {
 									_windSphere.active	= false;
