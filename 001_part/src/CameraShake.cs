@@ -17,6 +17,7 @@ public class CameraShake : MonoBehaviour {
         // These are overwritten by StartShake before each shake.
         savePos = toNoise.localPosition;
         resetPos = toNoise.localPosition;
+        shaking = true;
     }
 
 
@@ -26,7 +27,7 @@ public class CameraShake : MonoBehaviour {
         if (Noise == null)
 			Noise = new Perlin();
         // shakeTimer starts at 0 and the check uses >=, so shaking runs for one frame on start
-        // even without StartShake being called.
+        // even without StartShake being called; Start sets shaking, so that frame is reset.
         if (shakeTimer >= 0)
         {
             shakeTimer -= Time.deltaTime;
