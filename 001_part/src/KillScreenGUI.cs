@@ -168,7 +168,8 @@ public class KillScreenGUI : MonoBehaviour {
 
 		scores = ItemManager.score;
 
-		// The index order is water, earth, air, fire; wind reads the air slot.
+		// Essence is counted at zone - 1, so the index order is water, air, earth, fire; wind reads
+		// the air slot.
 		waterTotal = scores [0];
 		earthTotal = scores [2];
 		windTotal = scores [1];
