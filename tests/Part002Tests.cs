@@ -68,6 +68,14 @@ public class Part002Tests : EngineTest {
 		Assert.Equal ( t.TerrainSize, shadow.orthographicSize );
 		Assert.Same ( t.ShadowProjectorMaterial, shadow.material );
 		Assert.Same ( light, shadow.material.GetTexture ( "_ShadowTex" ) );
+
+		// A flat grid stays flat when subdivided, out to its far edges.
+		UnityScript.Lang.Array flat	= t.Create2DArray ( 2 );
+		for ( int i = 0; i < 4; i++ )
+			( (UnityScript.Lang.Array) flat[i / 2] )[i % 2] = 1f;
+		UnityScript.Lang.Array fine	= t.Subdivide ( flat );
+		for ( int i = 0; i < 9; i++ )
+			Assert.Equal ( 1f, ( (UnityScript.Lang.Array) fine[i / 3] )[i % 3] );
 	}
 
 	[Fact]

@@ -119,10 +119,10 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
             }
         }
         // Edge midpoints come first; even rows average left and right, odd rows average the points
-        // above and below.
-        for (int i = 0; i < num - 1; i++)
+        // above and below, out to the last row and column.
+        for (int i = 0; i < num; i++)
         {
-            for (int j = 0; j < num - 2; j += 2)
+            for (int j = 0; j < (i % 2 == 0 ? num - 2 : num); j += 2)
             {
                 if (i % 2 == 0)
                 {
@@ -281,8 +281,7 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
                         num2 += texture2D.GetPixel(j + 1, k).r;
                         num3++;
                     }
-                    // The test is greater than zero, so index 0 never takes part as a neighbour.
-                    if (j - 1 > 0)
+                    if (j - 1 >= 0)
                     {
                         num2 += texture2D.GetPixel(j - 1, k).r;
                         num3++;
@@ -292,7 +291,7 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
                         num2 += texture2D.GetPixel(j, k + 1).r;
                         num3++;
                     }
-                    if (k - 1 > 0)
+                    if (k - 1 >= 0)
                     {
                         num2 += texture2D.GetPixel(j, k - 1).r;
                         num3++;
