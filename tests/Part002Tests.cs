@@ -116,10 +116,10 @@ public class Part002Tests : EngineTest {
 		Material m	= o.renderer.material;
 		// At 9 fps, 0.6 s is tile 5 (column 2, row 1 from the top) and 0.8 s is tile 7, which wraps to 1.
 		Frames ( 30 );
-		Assert.Equal ( new Vector2 ( 2 * 0.25f / 3, 0.75f ), m.GetTextureOffset ( "_MainTex" ) );
-		Assert.Equal ( new Vector2 ( 0.25f / 3, 0.125f ), m.GetTextureScale ( "_MainTex" ) );
+		Assert.Equal ( new Vector2 ( 2 * ( 1f / 3 ), 0 ), m.GetTextureOffset ( "_MainTex" ) );
+		Assert.Equal ( new Vector2 ( 1f / 3, 0.5f ), m.GetTextureScale ( "_MainTex" ) );
 		Frames ( 10 );
-		Assert.Equal ( new Vector2 ( 0.25f / 3, 0.875f ), m.GetTextureOffset ( "_MainTex" ) );
+		Assert.Equal ( new Vector2 ( 1f / 3, 0.5f ), m.GetTextureOffset ( "_MainTex" ) );
 	}
 
 	[Fact]

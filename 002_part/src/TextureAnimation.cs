@@ -33,9 +33,8 @@ public class TextureAnimation : MonoBehaviour
     public void Start()
     {
         this.mat = ((Component) this).renderer.material;
-        // Each frame samples only a quarter of the tile width and height, so the scale is tied to
-        // this texture layout.
-        this.sizeScale = 0.25f;
+        // Each frame samples one whole tile of the sheet.
+        this.sizeScale = 1f;
     }
 
     public void Update()
