@@ -44,27 +44,26 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
 
     public void Start()
     {
-        ProceduralTerrain3D_Script terrain = this;
         // Grid side grows as n*2-1 per subdivision: with 3 and 5 passes it goes 3, 5, 9, 17, 33,
         // 65, so the final grid is 65 by 65.
-        this.PointArray = terrain.Create2DArray(this.BaseMeshResolution);
-        this.PointArray = terrain.AddNoise(this.PointArray, this.TerrainAmplitude);
+        this.PointArray = this.Create2DArray(this.BaseMeshResolution);
+        this.PointArray = this.AddNoise(this.PointArray, this.TerrainAmplitude);
         for (int i = 0; i < this.TerrainSubdivisions; i++)
         {
-            this.PointArray = terrain.Subdivide(this.PointArray);
+            this.PointArray = this.Subdivide(this.PointArray);
             // Noise shrinks with the square of the pass: for pass 0 it is 0.1/2 = 0.05, for pass 1
             // it is 0.1/8, so fine detail stays small.
-            this.PointArray = terrain.AddNoise(this.PointArray, this.NoiseAmplitude / (float) (2 * (i + 1) * (i + 1)));
+            this.PointArray = this.AddNoise(this.PointArray, this.NoiseAmplitude / (2 * (i + 1) * (i + 1)));
         }
         // Spacing is size over point count, not over count minus one, so the drawn grid spans
         // slightly less than TerrainSize.
-        float num = this.TerrainSize / (float) this.PointArray.length;
+        float spacing = this.TerrainSize / this.PointArray.length;
         for (int i = 1; i < this.PointArray.length; i++)
         {
             for (int j = 0; j < this.PointArray.length; j++)
             {
-                Vector3 start = new Vector3((i - 1) * num, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[checked(i - 1)], string.Empty, new object[]{j})), j * num);
-                Vector3 end = new Vector3(i * num, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i], string.Empty, new object[]{j})), j * num);
+                Vector3 start = new Vector3((i - 1) * spacing, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i - 1], string.Empty, new object[]{j})), j * spacing);
+                Vector3 end = new Vector3(i * spacing, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i], string.Empty, new object[]{j})), j * spacing);
                 Debug.DrawLine(start, end, Color.red);
             }
         }
@@ -72,16 +71,16 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
         {
             for (int j = 1; j < this.PointArray.length; j++)
             {
-                Vector3 start = new Vector3(i * num, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i], string.Empty, new object[]{j - 1})), (j - 1) * num);
-                Vector3 end = new Vector3(i * num, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i], string.Empty, new object[]{j})), j * num);
+                Vector3 start = new Vector3(i * spacing, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i], string.Empty, new object[]{j - 1})), (j - 1) * spacing);
+                Vector3 end = new Vector3(i * spacing, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(this.PointArray[i], string.Empty, new object[]{j})), j * spacing);
                 Debug.DrawLine(start, end, Color.red);
             }
         }
         // The mesh collider must exist before GenerateLightmap, because its raycasts only hit
         // colliders.
-        terrain.GenerateMesh(this.PointArray);
-        terrain.GenerateTexture(this.PointArray, 128f);
-        terrain.GenerateLightmap(128, this.LightmapSunAngle, 5);
+        this.GenerateMesh(this.PointArray);
+        this.GenerateTexture(this.PointArray, 128f);
+        this.GenerateLightmap(128, this.LightmapSunAngle, 5);
     }
 
     /// <summary>
@@ -106,23 +105,22 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
     /// Old points land on even indices of the new grid, and every gap is then filled by averaging
     /// its neighbours.
     /// </summary>
-    public Array Subdivide(Array ArrayName)
+    public Array Subdivide(Array TerrainArray)
     {
-        ProceduralTerrain3D_Script terrain = this;
-        int num = ArrayName.length * 2 - 1;
-        Array array = terrain.Create2DArray(num);
-        for (int i = 0; i < num; i += 2)
+        int size = TerrainArray.length * 2 - 1;
+        Array array = this.Create2DArray(size);
+        for (int i = 0; i < size; i += 2)
         {
-            for (int j = 0; j < num; j += 2)
+            for (int j = 0; j < size; j += 2)
             {
-                RuntimeServices.SetSlice(array[i], string.Empty, new object[]{j, RuntimeServices.GetSlice(ArrayName[i / 2], string.Empty, new object[]{j / 2})});
+                RuntimeServices.SetSlice(array[i], string.Empty, new object[]{j, RuntimeServices.GetSlice(TerrainArray[i / 2], string.Empty, new object[]{j / 2})});
             }
         }
         // Edge midpoints come first; even rows average left and right, odd rows average the points
         // above and below, out to the last row and column.
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < size; i++)
         {
-            for (int j = 0; j < (i % 2 == 0 ? num - 2 : num); j += 2)
+            for (int j = 0; j < (i % 2 == 0 ? size - 2 : size); j += 2)
             {
                 if (i % 2 == 0)
                 {
@@ -137,84 +135,83 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
             }
         }
         // Cell centres average their four edge midpoints, so they must run after the pass above.
-        for (int i = 1; i < num - 1; i += 2)
+        for (int i = 1; i < size - 1; i += 2)
         {
-            for (int j = 1; j < num - 1; j += 2)
+            for (int j = 1; j < size - 1; j += 2)
             {
-                object value = RuntimeServices.InvokeBinaryOperator("op_Division", checked (RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(array[i - 1], string.Empty, new object[]{j}), RuntimeServices.GetSlice(array[i + 1], string.Empty, new object[]{j})), RuntimeServices.GetSlice(array[i], string.Empty, new object[]{j - 1})), RuntimeServices.GetSlice(array[i], string.Empty, new object[]{j + 1}))), 4);
+                object value = RuntimeServices.InvokeBinaryOperator("op_Division", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(array[i - 1], string.Empty, new object[]{j}), RuntimeServices.GetSlice(array[i + 1], string.Empty, new object[]{j})), RuntimeServices.GetSlice(array[i], string.Empty, new object[]{j - 1})), RuntimeServices.GetSlice(array[i], string.Empty, new object[]{j + 1})), 4);
                 RuntimeServices.SetSlice(array[i], string.Empty, new object[]{j, value});
             }
         }
         return array;
     }
 
-    public Array AddNoise(Array ArrayName, float NoiseValue)
+    public Array AddNoise(Array TerrainArray, float NoiseValue)
     {
-        Array array = ArrayName;
         // The last row and column are skipped, so the far edges keep only interpolated heights.
-        for (int i = 0; i < array.length - 1; i++)
+        for (int i = 0; i < TerrainArray.length - 1; i++)
         {
-            for (int j = 0; j < array.length - 1; j++)
+            for (int j = 0; j < TerrainArray.length - 1; j++)
             {
-                RuntimeServices.SetSlice(array[i], string.Empty, new object[]{j, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(array[i], string.Empty, new object[]{j}), UnityEngine.Random.Range(NoiseValue * -1f, NoiseValue))});
+                RuntimeServices.SetSlice(TerrainArray[i], string.Empty, new object[]{j, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(TerrainArray[i], string.Empty, new object[]{j}), UnityEngine.Random.Range(NoiseValue * -1f, NoiseValue))});
             }
         }
-        return array;
+        return TerrainArray;
     }
 
     /// <summary>
     /// Vertices are laid out row by row along j with stride length; the triangle and uv indices use
     /// the same j*length+i order and must stay in step with it.
     /// </summary>
-    public void GenerateMesh(Array ArrayName)
+    public void GenerateMesh(Array TerrainArray)
     {
-        ((Component) this).gameObject.AddComponent(typeof (MeshFilter));
-        ((Component) this).gameObject.AddComponent("MeshRenderer");
-        object obj = ((Component) this).gameObject.AddComponent(typeof (MeshCollider));
-        Mesh mesh = (Mesh) RuntimeServices.Coerce(RuntimeServices.GetProperty(((Component) this).GetComponent(typeof (MeshFilter)), "mesh"), typeof (Mesh));
-        Vector3[] array = new Vector3[ArrayName.length * ArrayName.length];
-        int[] array2 = new int[(ArrayName.length - 1) * (ArrayName.length - 1) * 6];
-        Vector2[] array3 = new Vector2[ArrayName.length * ArrayName.length];
+        this.gameObject.AddComponent(typeof (MeshFilter));
+        this.gameObject.AddComponent("MeshRenderer");
+        object meshCollider = this.gameObject.AddComponent(typeof (MeshCollider));
+        Mesh mesh = (Mesh) RuntimeServices.Coerce(RuntimeServices.GetProperty(this.GetComponent(typeof (MeshFilter)), "mesh"), typeof (Mesh));
+        Vector3[] vertices = new Vector3[TerrainArray.length * TerrainArray.length];
+        int[] triangles = new int[(TerrainArray.length - 1) * (TerrainArray.length - 1) * 6];
+        Vector2[] uvs = new Vector2[TerrainArray.length * TerrainArray.length];
         // Reads PointArray rather than the argument, so both must be the same size or the vertex
         // spacing is off.
-        float num = this.TerrainSize / (float) this.PointArray.length;
-        for (int i = 0; i < ArrayName.length; i++)
+        float spacing = this.TerrainSize / this.PointArray.length;
+        for (int i = 0; i < TerrainArray.length; i++)
         {
-            for (int j = 0; j < ArrayName.length; j++)
+            for (int j = 0; j < TerrainArray.length; j++)
             {
-                array[RuntimeServices.NormalizeArrayIndex(array, j * ArrayName.length + i)] = new Vector3(i * num, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(ArrayName[i], string.Empty, new object[]{j})), j * num);
+                vertices[RuntimeServices.NormalizeArrayIndex(vertices, j * TerrainArray.length + i)] = new Vector3(i * spacing, RuntimeServices.UnboxSingle(RuntimeServices.GetSlice(TerrainArray[i], string.Empty, new object[]{j})), j * spacing);
             }
         }
         int index = 0;
-        // Each grid cell makes two triangles, six indices, which matches the array2 size of
+        // Each grid cell makes two triangles, six indices, which matches the size of triangles,
         // (n-1)^2*6.
-        for (int i = 0; i < ArrayName.length - 1; i++)
+        for (int i = 0; i < TerrainArray.length - 1; i++)
         {
-            for (int j = 0; j < ArrayName.length - 1; j++)
+            for (int j = 0; j < TerrainArray.length - 1; j++)
             {
-                array2[RuntimeServices.NormalizeArrayIndex(array2, index++)] = j * ArrayName.length + i;
-                array2[RuntimeServices.NormalizeArrayIndex(array2, index++)] = (j + 1) * ArrayName.length + i;
-                array2[RuntimeServices.NormalizeArrayIndex(array2, index++)] = j * ArrayName.length + i + 1;
-                array2[RuntimeServices.NormalizeArrayIndex(array2, index++)] = (j + 1) * ArrayName.length + i;
-                array2[RuntimeServices.NormalizeArrayIndex(array2, index++)] = (j + 1) * ArrayName.length + i + 1;
-                array2[RuntimeServices.NormalizeArrayIndex(array2, index++)] = j * ArrayName.length + i + 1;
+                triangles[RuntimeServices.NormalizeArrayIndex(triangles, index++)] = j * TerrainArray.length + i;
+                triangles[RuntimeServices.NormalizeArrayIndex(triangles, index++)] = (j + 1) * TerrainArray.length + i;
+                triangles[RuntimeServices.NormalizeArrayIndex(triangles, index++)] = j * TerrainArray.length + i + 1;
+                triangles[RuntimeServices.NormalizeArrayIndex(triangles, index++)] = (j + 1) * TerrainArray.length + i;
+                triangles[RuntimeServices.NormalizeArrayIndex(triangles, index++)] = (j + 1) * TerrainArray.length + i + 1;
+                triangles[RuntimeServices.NormalizeArrayIndex(triangles, index++)] = j * TerrainArray.length + i + 1;
             }
         }
         // UVs run 0 to 1 across the grid; a one-point grid divides by zero here.
-        float num2 = 1f / checked (ArrayName.length - 1);
-        for (int i = 0; i < ArrayName.length; i++)
+        float uvStep = 1f / (TerrainArray.length - 1);
+        for (int i = 0; i < TerrainArray.length; i++)
         {
-            for (int j = 0; j < ArrayName.length; j++)
+            for (int j = 0; j < TerrainArray.length; j++)
             {
-                array3[RuntimeServices.NormalizeArrayIndex(array3, j * ArrayName.length + i)] = new Vector3(i * num2, (float) j * num2);
+                uvs[RuntimeServices.NormalizeArrayIndex(uvs, j * TerrainArray.length + i)] = new Vector3(i * uvStep, j * uvStep);
             }
         }
-        mesh.vertices = array;
-        mesh.triangles = array2;
-        mesh.uv = array3;
+        mesh.vertices = vertices;
+        mesh.triangles = triangles;
+        mesh.uv = uvs;
         // The collider gets the mesh before normals and bounds are recomputed.
-        RuntimeServices.SetProperty(obj, "mesh", mesh);
-        ((Component) this).renderer.material = this.MeshMaterial;
+        RuntimeServices.SetProperty(meshCollider, "mesh", mesh);
+        this.renderer.material = this.MeshMaterial;
         mesh.RecalculateNormals();
         mesh.RecalculateBounds();
     }
@@ -231,13 +228,13 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
             for (int j = 0; j < TerrainArray.length; j++)
             {
                 // A zero TerrainAmplitude would divide by zero here.
-                float num = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Division", RuntimeServices.GetSlice(TerrainArray[i], string.Empty, new object[]{j}), TerrainAmplitude));
-                Color color = new Color(1f, 1f, 1f, num);
+                float alpha = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Division", RuntimeServices.GetSlice(TerrainArray[i], string.Empty, new object[]{j}), TerrainAmplitude));
+                Color color = new Color(1f, 1f, 1f, alpha);
                 texture2D.SetPixel(i, j, color);
             }
         }
         texture2D.Apply();
-        ((Component) this).renderer.material.SetTexture("_BlendMap", texture2D);
+        this.renderer.material.SetTexture("_BlendMap", texture2D);
     }
 
     /// <summary>
@@ -247,25 +244,25 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
     public void GenerateLightmap(int LightmapResolution, Vector3 LightAngle, int SmoothPasses)
     {
         Texture2D texture2D = new Texture2D(LightmapResolution, LightmapResolution);
-        float num = this.TerrainSize / (float) LightmapResolution;
+        float spacing = this.TerrainSize / LightmapResolution;
         for (int i = 0; i < LightmapResolution; i++)
         {
             for (int j = 0; j < LightmapResolution; j++)
             {
-                Vector3 vector = new Vector3(i * num, 0f, j * num);
+                Vector3 groundPoint = new Vector3(i * spacing, 0f, j * spacing);
                 RaycastHit raycastHit = default(RaycastHit);
                 // The ray starts 1000 light-vectors back so it begins above the terrain for any
                 // angle that points downward.
-                if (Physics.Raycast(vector - LightAngle * 1000f, LightAngle, out raycastHit, 5000000f))
+                if (Physics.Raycast(groundPoint - LightAngle * 1000f, LightAngle, out raycastHit, 5000000f))
                 {
                     // A UV of exactly 1 maps to index LightmapResolution, one past the last pixel.
-                    texture2D.SetPixel(checked ((int) (raycastHit.textureCoord.x * (float) LightmapResolution)), checked ((int) (raycastHit.textureCoord.y * (float) LightmapResolution)), Color.white);
+                    texture2D.SetPixel((int) (raycastHit.textureCoord.x * LightmapResolution), (int) (raycastHit.textureCoord.y * LightmapResolution), Color.white);
                 }
-                Debug.DrawLine(vector - LightAngle, raycastHit.point, Color.yellow);
+                Debug.DrawLine(groundPoint - LightAngle, raycastHit.point, Color.yellow);
             }
         }
         texture2D.Apply();
-        ((Component) this).renderer.material.SetTexture("_LightMap", texture2D);
+        this.renderer.material.SetTexture("_LightMap", texture2D);
         // Box blur done in place, so pixels already smoothed feed their later neighbours in the
         // same pass.
         for (int i = 0; i < SmoothPasses; i++)
@@ -274,44 +271,40 @@ public class ProceduralTerrain3D_Script : MonoBehaviour
             {
                 for (int k = 0; k < LightmapResolution; k++)
                 {
-                    float num2 = texture2D.GetPixel(j, k).r;
-                    int num3 = 1;
+                    float sum = texture2D.GetPixel(j, k).r;
+                    int count = 1;
                     if (j + 1 < LightmapResolution)
                     {
-                        num2 += texture2D.GetPixel(j + 1, k).r;
-                        num3++;
+                        sum += texture2D.GetPixel(j + 1, k).r;
+                        count++;
                     }
                     if (j - 1 >= 0)
                     {
-                        num2 += texture2D.GetPixel(j - 1, k).r;
-                        num3++;
+                        sum += texture2D.GetPixel(j - 1, k).r;
+                        count++;
                     }
                     if (k + 1 < LightmapResolution)
                     {
-                        num2 += texture2D.GetPixel(j, k + 1).r;
-                        num3++;
+                        sum += texture2D.GetPixel(j, k + 1).r;
+                        count++;
                     }
                     if (k - 1 >= 0)
                     {
-                        num2 += texture2D.GetPixel(j, k - 1).r;
-                        num3++;
+                        sum += texture2D.GetPixel(j, k - 1).r;
+                        count++;
                     }
-                    num2 /= (float) num3;
-                    texture2D.SetPixel(j, k, new Color(num2, num2, num2, 1f));
+                    sum /= count;
+                    texture2D.SetPixel(j, k, new Color(sum, sum, sum, 1f));
                 }
             }
         }
         texture2D.Apply();
-        ((Component) this).renderer.material.SetTexture("_LightMap", texture2D);
+        this.renderer.material.SetTexture("_LightMap", texture2D);
         // The orthographic size equals the terrain size so the projected shadow covers the whole
         // terrain.
         this.ShadowProjector.orthographic = true;
         this.ShadowProjector.orthographicSize = this.TerrainSize;
         this.ShadowProjector.material = this.ShadowProjectorMaterial;
         this.ShadowProjector.material.SetTexture("_ShadowTex", texture2D);
-    }
-
-    public void Main()
-    {
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -27,15 +26,11 @@ public class SmoothRandomPosition : MonoBehaviour
     {
         // The start position is stored once, so moving the object from elsewhere is overwritten
         // every frame.
-        this.position = ((Component) this).transform.position;
+        this.position = this.transform.position;
     }
 
     public void Update()
     {
-        ((Component) this).transform.position = this.position + Vector3.Scale(SmoothRandom.GetVector3(this.speed), this.range);
-    }
-
-    public void Main()
-    {
+        this.transform.position = this.position + Vector3.Scale(SmoothRandom.GetVector3(this.speed), this.range);
     }
 }

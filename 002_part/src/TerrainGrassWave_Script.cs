@@ -21,10 +21,6 @@ public class TerrainGrassWave_Script : MonoBehaviour
     {
         // Grows without bound, so float precision slowly drops over very long sessions.
         this.WaveValue += Time.deltaTime * this.WaveSpeed;
-        ((Component) this).renderer.material.SetFloat("_WindTime", this.WaveValue);
-    }
-
-    public void Main()
-    {
+        this.renderer.material.SetFloat("_WindTime", this.WaveValue);
     }
 }

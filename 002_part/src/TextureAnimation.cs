@@ -32,26 +32,22 @@ public class TextureAnimation : MonoBehaviour
 
     public void Start()
     {
-        this.mat = ((Component) this).renderer.material;
+        this.mat = this.renderer.material;
         // Each frame samples one whole tile of the sheet.
         this.sizeScale = 1f;
     }
 
     public void Update()
     {
-        this.index = checked ((int) (Time.time * this.framesPerSecond));
+        this.index = (int) (Time.time * this.framesPerSecond);
         // Wraps the frame: with 9 by 1 tiles at 9 fps the loop repeats each second.
         this.index %= this.uvAnimationTileX * this.uvAnimationTileY;
-        this.size.x = this.sizeScale / (float) this.uvAnimationTileX;
-        this.size.y = this.sizeScale / (float) this.uvAnimationTileY;
-        this.offset.x = (float) (this.index % this.uvAnimationTileX) * this.size.x;
+        this.size.x = this.sizeScale / this.uvAnimationTileX;
+        this.size.y = this.sizeScale / this.uvAnimationTileY;
+        this.offset.x = (this.index % this.uvAnimationTileX) * this.size.x;
         // Rows are counted from the top, since texture v starts at the bottom.
-        this.offset.y = 1f - this.size.y - (float) (this.index / this.uvAnimationTileX) * this.size.y;
+        this.offset.y = 1f - this.size.y - (this.index / this.uvAnimationTileX) * this.size.y;
         this.mat.SetTextureOffset("_MainTex", this.offset);
         this.mat.SetTextureScale("_MainTex", this.size);
-    }
-
-    public void Main()
-    {
     }
 }

@@ -16,11 +16,7 @@ public class TextureOffset : MonoBehaviour
     /// </summary>
     public void FixedUpdate()
     {
-        float num = Time.time * this.scrollSpeed;
-        ((Component) this).renderer.material.mainTextureOffset = new Vector2(num, num);
-    }
-
-    public void Main()
-    {
+        float offset = Time.time * this.scrollSpeed;
+        this.renderer.material.mainTextureOffset = new Vector2(offset, offset);
     }
 }
