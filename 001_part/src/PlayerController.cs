@@ -89,17 +89,17 @@ public class PlayerController : MonoBehaviour {
 			_Camera = GameObject.FindGameObjectWithTag ( "MainCamera" );
 		
 		
-		sfx				= _Camera.GetComponentInChildren < SFXTestManager > () as SFXTestManager;
+		sfx				= _Camera.GetComponentInChildren < SFXTestManager > ();
 		if (sfx != null) {
 			sfx.SetUp ();
 		}
-		musicCtrl		= _Camera.GetComponent <MusicManager> () as MusicManager;
-		dtm		        = _Camera.GetComponent <DataManager> () as DataManager;
+		musicCtrl		= _Camera.GetComponent <MusicManager> ();
+		dtm		        = _Camera.GetComponent <DataManager> ();
 
-		_CameraShake	= _Camera.GetComponent <CameraShake> () as CameraShake;
+		_CameraShake	= _Camera.GetComponent <CameraShake> ();
 
-		_playerModel	= GameObject.FindGameObjectWithTag ( "Player" ) as GameObject;
-		_trailRenderer	= _playerModel.GetComponent < TrailRenderer > () as TrailRenderer;
+		_playerModel	= GameObject.FindGameObjectWithTag ( "Player" );
+		_trailRenderer	= _playerModel.GetComponent < TrailRenderer > ();
 		_trailTime		= _trailRenderer.time;
 
 		trans			= transform;
@@ -109,8 +109,7 @@ public class PlayerController : MonoBehaviour {
 		} catch {}
 		
 		GameObject temp;
-		TrailRenderer[] tmp = GetComponentsInChildren< TrailRenderer > () as TrailRenderer[];
-		foreach ( TrailRenderer t in tmp ) {
+		foreach ( TrailRenderer t in GetComponentsInChildren< TrailRenderer > () ) {
 			temp		= t.gameObject;
 			if ( temp.name == "EarthSphere" )
 				_earthSphere	= temp;
@@ -440,7 +439,7 @@ public class PlayerController : MonoBehaviour {
 		_reallyDead			= true;
 		CreateDeathEffect ( collectedEffect );
 		_topSpeed			= 0.0f;
-		( _playerModel.GetComponent < MeshRenderer > () as MeshRenderer ).enabled		= false;
+		_playerModel.GetComponent < MeshRenderer > ().enabled		= false;
 	}
 	
 	void GotoHighscore () {
@@ -461,12 +460,12 @@ public class PlayerController : MonoBehaviour {
 			float y = Random.value * t1;
 			var randomEffect = Instantiate ( effect, trans.position, Quaternion.identity ) as GameObject;
 			randomEffect.transform.eulerAngles		= new Vector3 ( x, y, 0.0f );
-			( randomEffect.GetComponent < ParticleEmitter > () as ParticleEmitter ).worldVelocity		= new Vector3 ( x, y, _currentSpeed - 5.0f );
+			randomEffect.GetComponent < ParticleEmitter > ().worldVelocity		= new Vector3 ( x, y, _currentSpeed - 5.0f );
 		}
 	}
 	void CreateEffect ( GameObject effect ) {
 		var randomEffect = Instantiate ( effect, trans.position, Quaternion.identity ) as GameObject;
-		( randomEffect.GetComponent < ParticleEmitter > () as ParticleEmitter ).worldVelocity		= new Vector3 ( 0.0f, 0.0f, _currentSpeed - 5.0f );
+		randomEffect.GetComponent < ParticleEmitter > ().worldVelocity		= new Vector3 ( 0.0f, 0.0f, _currentSpeed - 5.0f );
 	}
 
 	public void SetTunnelLink ( TunnelController tunnel ) {
@@ -475,7 +474,7 @@ public class PlayerController : MonoBehaviour {
 	
 	public void SetCameraLink ( GameObject obj ) {
 		_Camera					= obj;
-		_CameraController		= obj.GetComponent < CameraController > () as CameraController;
+		_CameraController		= obj.GetComponent < CameraController > ();
 		_CameraController.SetPlayerLink ( this );
 	}
 	

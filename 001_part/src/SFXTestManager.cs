@@ -25,7 +25,7 @@ public class SFXTestManager : MonoBehaviour {
 
 		AudioSource temp;
 		for ( int i = 0; i < clips.Count; i ++ ) {
-			temp 						= gameObject.AddComponent < AudioSource > () as AudioSource;
+			temp 						= gameObject.AddComponent < AudioSource > ();
 			temp.velocityUpdateMode		= AudioVelocityUpdateMode.Dynamic;
 			temp.playOnAwake			= false;
 			temp.loop					= false;

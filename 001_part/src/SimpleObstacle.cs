@@ -23,6 +23,6 @@ public class SimpleObstacle : MonoBehaviour {
 	}
 
 	public void SetPlayerLink ( GameObject obj ) {
-		_Player		= obj.GetComponent < PlayerController > () as PlayerController;
+		_Player		= obj.GetComponent < PlayerController > ();
 	}
 }

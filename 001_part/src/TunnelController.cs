@@ -343,7 +343,7 @@ public class TunnelController : MonoBehaviour
         {
             // Steps up once per _OrbsBeforeIncr essences: with base 1.0, increment 0.2 and 10 per
             // step, 25 essences give 1.0 + 2 * 0.2 = 1.4. Needs the player to exist.
-            return _NumEssencePerSeg + Mathf.Floor((float)_PlayerLink.GetEssenceScalar() / (float)_OrbsBeforeIncr) * _NumEssenceIncr;
+            return _NumEssencePerSeg + Mathf.Floor((float)_PlayerLink.GetEssenceScalar() / _OrbsBeforeIncr) * _NumEssenceIncr;
         }
     }
     /// <summary>
@@ -357,14 +357,14 @@ public class TunnelController : MonoBehaviour
         {
             // Same stepping as EssencePerSeg; the step size also comes from _OrbsBeforeIncr, not
             // from _ZonesBeforeIncr.
-            return _DynObstPerSeg + Mathf.Floor((float)_PlayerLink.GetEssenceScalar() / (float)_OrbsBeforeIncr) * _DynObstIncr;
+            return _DynObstPerSeg + Mathf.Floor((float)_PlayerLink.GetEssenceScalar() / _OrbsBeforeIncr) * _DynObstIncr;
         }
     }
     public static float StaObstPerSeg
     {
         get
         {
-            return _StaObstPerSeg + Mathf.Floor((float)_PlayerLink.GetEssenceScalar() / (float)_OrbsBeforeIncr) * _StaObstIncr;
+            return _StaObstPerSeg + Mathf.Floor((float)_PlayerLink.GetEssenceScalar() / _OrbsBeforeIncr) * _StaObstIncr;
         }
     }
     public static float ObstSize { get { return _ObstSize; } }

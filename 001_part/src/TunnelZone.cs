@@ -158,9 +158,7 @@ public class TunnelZone : MonoBehaviour {
 			
 			//after the first quarter of the segments add a time delay per segment
 			if(i > Mathf.Round((_totalSegments / 4))){
-				float timer = Time.time;
 				yield return StartCoroutine(WaitForNextTunnel(0.2f));
-				timer = Time.time - timer;
 			}
 			// In the main menu only tube pieces are built, no obstacles or essence.
 			if(!_mainMenu){
@@ -584,7 +582,7 @@ public class TunnelZone : MonoBehaviour {
 	}
 	
 	private void CreateGrass(TPoint tp){
-		GameObject o = (GameObject) Instantiate(_elements.StaticObject2) as GameObject;
+		GameObject o = Instantiate(_elements.StaticObject2) as GameObject;
 		
 		//place the obstacle with a set offset from the wall
 		o.transform.position  = _spawnPos 

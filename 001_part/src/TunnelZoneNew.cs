@@ -128,12 +128,7 @@ public class TunnelZoneNew : MonoBehaviour {
 			// later one waits first.
 			if(j > (int)Mathf.Round( _totalSegments / 4 )) {
 				
-				float timer = Time.time;
-				
-				
 				yield return StartCoroutine(WaitForNextTunnel(0.2f));
-				
-				timer = Time.time - timer;
 			}
 					
 			if(!_mainMenu){
@@ -410,17 +405,13 @@ public class TunnelZoneNew : MonoBehaviour {
 	}
 	
 	public Vector3 GetNewSpawnPos () {
-		Vector3 retPos;
-		
 		// End of the zone: start z 0 and 8 segments of 40 give z 320.
-		retPos = (new Vector3(0, 0, _totalSegments * _segmentLength)) + _initialPos;
-		return retPos;
+		return (new Vector3(0, 0, _totalSegments * _segmentLength)) + _initialPos;
 	}
 	
 	public float ZoneLength {
 		get {
-			float ret =  _segmentLength * _totalSegments;
-			return ret;
+			return _segmentLength * _totalSegments;
 		}
 	}
 	
