@@ -17,11 +17,11 @@ public class AirCylinder : MonoBehaviour {
     /// <summary>
     /// This counter is static, so it keeps counting across every cylinder and is never reset here.
     /// </summary>
-    static int enumerator;              //how many cylinders there are
+    static int cylinderCount;           //how many cylinders there are
     int dir;                            //decide if the cylinder  should be going up or down
 
     Material mat;                       //material of air cylinder
-    Vector3 temp;
+    Vector3 point;
 
     //test purposes
     public static bool IsMoving;
@@ -40,45 +40,45 @@ public class AirCylinder : MonoBehaviour {
 
         // Each new cylinder flips the direction of the one before, starting at -1 and going -1, 1,
         // -1, 1 for the first eight. From the ninth onward the direction is always 1.
-        if (enumerator == 0)
+        if (cylinderCount == 0)
         {
             dir = -1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 1)
+        else if (cylinderCount == 1)
         {
             dir = 1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 2)
+        else if (cylinderCount == 2)
         {
             dir = -1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 3)
+        else if (cylinderCount == 3)
         {
             dir = 1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 4)
+        else if (cylinderCount == 4)
         {
             dir = -1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 5)
+        else if (cylinderCount == 5)
         {
             dir = 1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 6)
+        else if (cylinderCount == 6)
         {
             dir = -1;
-            enumerator++;
+            cylinderCount++;
         }
-        else if (enumerator == 7)
+        else if (cylinderCount == 7)
         {
             dir = 1;
-            enumerator++;
+            cylinderCount++;
         }
         else
         {
@@ -112,17 +112,17 @@ public class AirCylinder : MonoBehaviour {
             // to 4).
             for (int i = 0; i < Precision; i++)
             {
-                temp = trans.position;
+                point = trans.position;
                 // Each point is CurveSpeed degrees further around the circle than the last. For
                 // example, with zrot 0 and CurveSpeed 90, point 2 sits at 180 degrees.
                 ang = (zrot + CurveSpeed * i) * Mathf.Deg2Rad;
-                temp.x += Mathf.Cos(ang) * Radius; //x
-                temp.y += Mathf.Sin(ang) * Radius; //y
-                temp.z += Spacing * i;             // z
+                point.x += Mathf.Cos(ang) * Radius; //x
+                point.y += Mathf.Sin(ang) * Radius; //y
+                point.z += Spacing * i;             // z
                 // The vertex count grows each pass so that it matches the number of points set so
                 // far.
                 line.SetVertexCount(i + 1);
-                line.SetPosition(i, temp);
+                line.SetPosition(i, point);
             }
         }
 	}

@@ -30,9 +30,9 @@ public class DataManager : MonoBehaviour {
         return sortTheList(tempDict);
     }
 
-    public static List<KeyValuePair<string, int>> sortTheList(Dictionary<string, int> list){
+    public static List<KeyValuePair<string, int>> sortTheList(Dictionary<string, int> scores){
 
-        var descending = new List<KeyValuePair<string,int>>(list);
+        var descending = new List<KeyValuePair<string,int>>(scores);
        
         // Sorted by score, highest first.
         descending.Sort((first, second) => second.Value.CompareTo(first.Value));
@@ -41,12 +41,12 @@ public class DataManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The new count is X + 1, both in the stored value and in memory.
+    /// The new count is count + 1, both in the stored value and in memory.
     /// </summary>
-    public void incrementNumberOfHighScores(int X)
+    public void incrementNumberOfHighScores(int count)
     {
-        PlayerPrefs.SetInt("highScores", X + 1);
-        highScores = X + 1;
+        PlayerPrefs.SetInt("highScores", count + 1);
+        highScores = count + 1;
     }
 
     public void saveScorerName(string name)
@@ -55,14 +55,14 @@ public class DataManager : MonoBehaviour {
         PlayerPrefs.SetString("player" + highScores, name + highScores);
     }
 
-    public void saveScores(string name, int X)
+    public void saveScores(string name, int score)
     {
         // A score of zero is not saved.
-        if (X != 0)
+        if (score != 0)
         {
             // The count is raised first so that the score and name go into the new slot.
             incrementNumberOfHighScores(highScores);
-            PlayerPrefs.SetInt("highScore" + highScores, X);
+            PlayerPrefs.SetInt("highScore" + highScores, score);
 
 			saveScorerName(name);
         }

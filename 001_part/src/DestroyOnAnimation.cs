@@ -8,13 +8,13 @@ public class DestroyOnAnimation : MonoBehaviour {
 	private float timing;
 
 	private Material textMat;
-	private Color temp;
+	private Color startTint;
 	
 	public void Start()
 	{
 		fadeTime = clip.length;
 		textMat = GetComponentInChildren<MeshRenderer>().material;
-		temp = textMat.GetColor ("_TintColor");
+		startTint = textMat.GetColor ("_TintColor");
 	}
 	
 	public void Update()
@@ -22,7 +22,7 @@ public class DestroyOnAnimation : MonoBehaviour {
 		// Alpha fades linearly from the starting tint alpha to zero over the clip's length. For
 		// example, halfway through a 2 s clip the alpha is half.
 		if (timing < fadeTime && animation.isPlaying) {
-			textMat.SetColor("_TintColor", new Color(temp.r, temp.g, temp.b, (1.0f - (timing / fadeTime))*temp.a));
+			textMat.SetColor("_TintColor", new Color(startTint.r, startTint.g, startTint.b, (1.0f - (timing / fadeTime))*startTint.a));
 			timing += Time.deltaTime;
 		}
 	}

@@ -48,7 +48,7 @@ public class DynamicObstacle : MonoBehaviour {
 	void Update () {
         if (!PROGSET)
         {
-            _playerProg = _PlayerLink.GetProgression2();
+            _playerProg = _PlayerLink.GetPositionZ();
             PROGSET = true;
         }
         if (!RATIOSET)

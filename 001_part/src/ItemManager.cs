@@ -28,16 +28,16 @@ public class ItemManager {
 		elements.Add(new Element(0,"fire"));
 	}
 
-	public Element getElementsCollected(int X){
-		return elements[X];
+	public Element getElementsCollected(int index){
+		return elements[index];
 	}
 
-	public void incrementElement (int X)
+	public void incrementElement (int index)
 	{
-		elements[X].incrementByOne();
+		elements[index].incrementByOne();
 		// score keeps counting after bankScore clears the element counts, so it holds the total
 		// for the whole run.
-		score[X]++;
+		score[index]++;
 	}
 
 	public int getTotalElements(){
@@ -81,21 +81,21 @@ public class ItemManager {
 	}
 
 	public int[] getCounts(){
-		int[] randomCounts = new int[4];
+		int[] counts = new int[4];
 
 		for (int i = 0; i < elements.Count; i++) 
 		{
-			randomCounts[i] = elements[i].Number;
+			counts[i] = elements[i].Number;
 		}
-		return randomCounts;
+		return counts;
 	}
 
 	public class Element{
 		int number;
 		string elem;
 
-		public Element(int X, string elemType){
-			number = X;
+		public Element(int number, string elemType){
+			this.number = number;
 			elem = elemType;
 		}
 

@@ -136,8 +136,8 @@ public class KillScreenGUI : MonoBehaviour {
 			theAPI.SubmitStatistic(totalTime, timeNumber);
 		}
 		
-		Rect gameEarthRect = new Rect(Screen.width/2 - 50, Screen.height/2 +100,  100, 50);
-		GUI.Label(gameEarthRect, scoreData,"text");
+		Rect highScoreRect = new Rect(Screen.width/2 - 50, Screen.height/2 +100,  100, 50);
+		GUI.Label(highScoreRect, scoreData,"text");
 		
 		Rect reloadRect = new Rect(Screen.width/2 - 100, Screen.height/2 +215,  200, 75);
 		if(GUI.Button(reloadRect, "MAIN MENU"))

@@ -44,8 +44,8 @@ public class MainMenuGUI : MonoBehaviour
 			Application.LoadLevel("Proto");
 		}
 		
-		Rect aBoutButton = new Rect (Screen.width/2-250, Screen.height/2, 150, 75);
-		if(GUI.Button(aBoutButton, "ABOUT"))
+		Rect aboutButton = new Rect (Screen.width/2-250, Screen.height/2, 150, 75);
+		if(GUI.Button(aboutButton, "ABOUT"))
 		{
 			mainBool = false;
 			aboutBool = true;

@@ -242,30 +242,30 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Acceleration grows with orbs and the speed is clamped to ±s1. Reversing direction first
-	/// drops the speed to zero, and with no input it decays by 0.75 per frame until below 0.005.
+	/// Acceleration grows with orbs and the speed is clamped to ±maxRotSpeed. Reversing direction
+	/// first drops the speed to zero, and with no input it decays by 0.75 per frame until below 0.005.
 	/// </summary>
 	void ChangeRotSpeed ( float v ) {
-		float	s1		= _topRotSpeed + ( _essenceScalar * _rotSpeedIncrement );
-		float	s2		= 0.0f;
+		float	maxRotSpeed	= _topRotSpeed + ( _essenceScalar * _rotSpeedIncrement );
+		float	accel		= 0.0f;
 
 		if ( v > 0.0f ) {
-			s2			= v + ( _essenceScalar * _rotAccelIncrement );
+			accel			= v + ( _essenceScalar * _rotAccelIncrement );
 		}
 		else if ( v < 0.0f ) {
-			s2			= v - ( _essenceScalar * _rotAccelIncrement );
+			accel			= v - ( _essenceScalar * _rotAccelIncrement );
 		}
 
-		_currentRotSpeed	+= s2;
+		_currentRotSpeed	+= accel;
 
-		if ( s2 > 0.0f && _currentRotSpeed < 0.0f ) {
+		if ( accel > 0.0f && _currentRotSpeed < 0.0f ) {
 			_currentRotSpeed = 0.0f;
 		}
-		else if ( s2 < 0.0f && _currentRotSpeed > 0.0f ) {
+		else if ( accel < 0.0f && _currentRotSpeed > 0.0f ) {
 			_currentRotSpeed = 0.0f;
 		}
 
-		if ( s2 == 0.0f ) {
+		if ( accel == 0.0f ) {
 			if ( Mathf.Abs ( _currentRotSpeed ) < 0.005 ) {
 				_currentRotSpeed	= 0.0f;
 			}
@@ -274,11 +274,11 @@ public class PlayerController : MonoBehaviour {
 			}
 		}
 		else {
-			if ( _currentRotSpeed < -s1 ) {
-				_currentRotSpeed = -s1;
+			if ( _currentRotSpeed < -maxRotSpeed ) {
+				_currentRotSpeed = -maxRotSpeed;
 			}
-			if ( _currentRotSpeed > s1 ) {
-				_currentRotSpeed = s1;
+			if ( _currentRotSpeed > maxRotSpeed ) {
+				_currentRotSpeed = maxRotSpeed;
 			}
 		}
 	}
@@ -499,5 +499,5 @@ public class PlayerController : MonoBehaviour {
 	public int		GetEssenceScalar () { return _essenceScalar; }
 
 	public float	GetProgression () { return _currentProgression; }
-	public float	GetProgression2 () { return trans.position.z; }
+	public float	GetPositionZ () { return trans.position.z; }
 }

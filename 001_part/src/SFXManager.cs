@@ -24,9 +24,9 @@ public class SFXManager : MonoBehaviour {
 		clips.Add ( stargateHit );
 	}
 
-	public void PlayClip ( int X, float vol ) {
+	public void PlayClip ( int index, float vol ) {
 
-		SFX.clip = clips[X];
+		SFX.clip = clips[index];
 		SFX.volume = vol;
 		SFX.Play ();
 	}

@@ -36,17 +36,17 @@ public class SFXTestManager : MonoBehaviour {
 		}
 	}
 	
-	public void PlayClip ( int X, float vol ) {
+	public void PlayClip ( int index, float vol ) {
 		// An index past the list is ignored rather than throwing.
-		if ( X < sources.Count ) {
-			sources[ X ].volume		= vol;
-			sources[ X ].Play();
+		if ( index < sources.Count ) {
+			sources[ index ].volume		= vol;
+			sources[ index ].Play();
 		}
 
 	}
 	
-	public bool IsClipPlaying ( int X ) {
-		return ( X < sources.Count ) ? sources[ X ].isPlaying : false;
+	public bool IsClipPlaying ( int index ) {
+		return ( index < sources.Count ) ? sources[ index ].isPlaying : false;
 	}
 
 }

@@ -41,15 +41,15 @@ public class ScorePopup : MonoBehaviour {
 	
 	public void SpawnPopUp() {
 		print ("B");
-		var randomEffect = (GameObject)Instantiate (textNumRef, transform.position, Quaternion.identity);
-		Transform tempTransform = randomEffect.transform;
+		var popup = (GameObject)Instantiate (textNumRef, transform.position, Quaternion.identity);
+		Transform tempTransform = popup.transform;
 		tempTransform.rotation = transform.rotation;
 		tempTransform.parent = this.transform;
 		tempTransform.localPosition = new Vector3(tempTransform.localPosition.x,
 		                                     tempTransform.localPosition.y + yOffset,
 		                                     tempTransform.localPosition.z + zOffset);
 		
-		TextMesh textReference = randomEffect.GetComponentInChildren<TextMesh>();
+		TextMesh textReference = popup.GetComponentInChildren<TextMesh>();
 		textReference.text = "" + pRef.GetEssenceSum();
 		
 		// Camera mode 2 gets a larger, higher popup, mode 3 a small one close above, and any other
@@ -72,20 +72,20 @@ public class ScorePopup : MonoBehaviour {
 
 	public void GainLife(Vector3 incPos) {
 		print ("C");
-		var randomEffect = (GameObject)Instantiate (textLifeRef, transform.position, Quaternion.identity);
-		Transform tempTransform = randomEffect.transform;
+		var popup = (GameObject)Instantiate (textLifeRef, transform.position, Quaternion.identity);
+		Transform tempTransform = popup.transform;
 		tempTransform.rotation = transform.rotation;
 		tempTransform.parent = this.transform;
 		tempTransform.localPosition = new Vector3(tempTransform.localPosition.x,
                                                   tempTransform.localPosition.y + yOffset,
                                                   tempTransform.localPosition.z + zOffset);
 		
-		TextMesh textReference = randomEffect.GetComponentInChildren<TextMesh>();
+		TextMesh textReference = popup.GetComponentInChildren<TextMesh>();
 		textReference.text = "+Life";
 		GameObject inc = (GameObject)Instantiate (gainRef, incPos, Quaternion.identity);
-		ParticleEmitter components = inc.GetComponent < ParticleEmitter > ();
+		ParticleEmitter emitter = inc.GetComponent < ParticleEmitter > ();
 				
-		components.worldVelocity = new Vector3 ( 0.0f, 0.0f, pRef.Speed - 5.0f );
+		emitter.worldVelocity = new Vector3 ( 0.0f, 0.0f, pRef.Speed - 5.0f );
 		
 		if ( Camera.main.GetComponent < CameraController > ().GetMode () == 2 ) {
 			tempTransform.transform.localScale += viewScale;
@@ -105,20 +105,20 @@ public class ScorePopup : MonoBehaviour {
 	}
 	
 	public void LoseLife(Vector3 incPos) {
-		var randomEffect = (GameObject)Instantiate (textLifeRef, transform.position, Quaternion.identity);
-		Transform tempTransform = randomEffect.transform;
+		var popup = (GameObject)Instantiate (textLifeRef, transform.position, Quaternion.identity);
+		Transform tempTransform = popup.transform;
 		tempTransform.rotation = transform.rotation;
 		tempTransform.parent = this.transform;
 		tempTransform.localPosition = new Vector3(tempTransform.localPosition.x,
 		                                     tempTransform.localPosition.y + yOffset,
 		                                     tempTransform.localPosition.z + zOffset);
 		
-		TextMesh textReference = randomEffect.GetComponentInChildren<TextMesh>();
+		TextMesh textReference = popup.GetComponentInChildren<TextMesh>();
 		textReference.text = "-Life";
 		GameObject inc = (GameObject)Instantiate (loseRef, incPos, Quaternion.identity);
-		ParticleEmitter components = inc.GetComponent < ParticleEmitter > ();
+		ParticleEmitter emitter = inc.GetComponent < ParticleEmitter > ();
 				
-		components.worldVelocity = new Vector3 ( 0.0f, 0.0f, pRef.Speed - 5.0f );
+		emitter.worldVelocity = new Vector3 ( 0.0f, 0.0f, pRef.Speed - 5.0f );
 		
 		if ( Camera.main.GetComponent < CameraController > ().GetMode () == 2 ) {
 			tempTransform.transform.localScale += viewScale;

@@ -106,7 +106,7 @@ public class TunnelZone : MonoBehaviour {
 		float range = ZoneLength;
 		// Obstacles and essence are spawned inactive and switched on here once their z falls
 		// within one zone length ahead of the player.
-		float playerZ = TunnelController.PlayerScript.GetProgression2();
+		float playerZ = TunnelController.PlayerScript.GetPositionZ();
 		for (int i = 0; i < _obstacles.Count; i++) {
 			if(!_obstacles[i].active)
 				if(_obstacles[i].transform.position.z < playerZ + range)
@@ -309,7 +309,7 @@ public class TunnelZone : MonoBehaviour {
 	/// <returns>The Tpoint</returns>
 	/// <param name="p1">The initial Point</param>
 	/// <param name="p2">The Point to calculate the Offset</param>
-	private TPoint GridToWorld2(Point p1, Point p2){
+	private TPoint GridToWorld(Point p1, Point p2){
 		TPoint tp = new TPoint();
 		int dX = Mathf.Abs(p1.x - p2.x);
 		// Offset is read back as distance from half the column count, e.g. 12 columns and a gap of

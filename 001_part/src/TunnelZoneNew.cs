@@ -238,33 +238,29 @@ public class TunnelZoneNew : MonoBehaviour {
 	//-------------------------------------------------------------------------------------
 	void CreateRandomObstacles() {
 		
-		float _diff = 0f;
-		
-		float _diff2 = 0f;
-		
 		// With 2.3 the segment gets 3 dynamic obstacles 30% of the time, otherwise 2.
-		_diff = _numDynObst - Mathf.Floor(_numDynObst);
-		_diff2 = _numStaObst - Mathf.Floor(_numStaObst);
+		float dDyn = _numDynObst - Mathf.Floor(_numDynObst);
+		float dSta = _numStaObst - Mathf.Floor(_numStaObst);
 		
 		
 		float r = Random.value; 
-		float z = 0, z2 = 0;
-		if (r < _diff){
-			z = Mathf.Ceil(_numDynObst);
+		float nDyn = 0, nSta = 0;
+		if (r < dDyn){
+			nDyn = Mathf.Ceil(_numDynObst);
 		} else {
-			z = Mathf.Floor(_numDynObst);
+			nDyn = Mathf.Floor(_numDynObst);
 		}
 		
 		r = Random.value; 
 		
-		if (r < _diff2){
-			z2 = Mathf.Ceil(_numStaObst);
+		if (r < dSta){
+			nSta = Mathf.Ceil(_numStaObst);
 		} else {
-			z2 = Mathf.Floor(_numStaObst);
+			nSta = Mathf.Floor(_numStaObst);
 		}
 		
 		TPoint ret; 
-		for(int i = 0; i < z ; i++){
+		for(int i = 0; i < nDyn ; i++){
 			
 			ret = DetermineSpawnPoint();
 			
@@ -276,7 +272,7 @@ public class TunnelZoneNew : MonoBehaviour {
 		}
 		
 		
-		for(int i = 0; i < z2; i++){
+		for(int i = 0; i < nSta; i++){
 			ret = DetermineSpawnPoint();
 			
 			// Grass only in this tunnel type, at the first pick, before any overlap check.
@@ -316,11 +312,11 @@ public class TunnelZoneNew : MonoBehaviour {
 		RaycastHit hit;
 
 		//grab and calculate collection of points from rotational x , y and from z value
-		float _x1 = Mathf.Cos((270f - tp.Rotation) * Mathf.Deg2Rad) * -_playerRadius * 1.5f;
-		float _y1 = Mathf.Sin((270f - tp.Rotation) * Mathf.Deg2Rad) * (_playerRadius * 1.5f); 
+		float x = Mathf.Cos((270f - tp.Rotation) * Mathf.Deg2Rad) * -_playerRadius * 1.5f;
+		float y = Mathf.Sin((270f - tp.Rotation) * Mathf.Deg2Rad) * (_playerRadius * 1.5f); 
 		
 		intersectRay.origin = _spawnPos + 
-			new Vector3(_x1, _y1, tp.Position);
+			new Vector3(x, y, tp.Position);
 		
 		intersectRay.direction = intersectRay.origin - 
 			(_spawnPos + new Vector3(0,0,tp.Position));
@@ -349,10 +345,10 @@ public class TunnelZoneNew : MonoBehaviour {
 	void CreateStatic(TPoint tp) {
 		
 		//create static obstacle elements(large cylinder structures)
-		Vector3 _pos = _spawnPos + new Vector3(0,-(_playerRadius + .5f), tp.Position);
+		Vector3 pos = _spawnPos + new Vector3(0,-(_playerRadius + .5f), tp.Position);
 		GameObject staticObst;
 		
-		staticObst = Instantiate(_elements.StaticObject, _pos, Quaternion.identity) as GameObject;
+		staticObst = Instantiate(_elements.StaticObject, pos, Quaternion.identity) as GameObject;
 		// Rotation is about the world z axis through the origin, so it only follows the wall when
 		// _spawnPos has zero x and y.
 		staticObst.transform.RotateAround(Vector3.zero, Vector3.forward, tp.Rotation);
@@ -362,13 +358,13 @@ public class TunnelZoneNew : MonoBehaviour {
 	void CreateDynamic(TPoint tp) {
 		
 		//-------------------------------
-		Vector3 _pos = _spawnPos + new Vector3(tp.Offset,0,tp.Position);
+		Vector3 pos = _spawnPos + new Vector3(tp.Offset,0,tp.Position);
 		// Shifts down by twice the tunnel radius.
-		_pos += Vector3.Scale(Vector3.down, new Vector3(0, _tunnelRadius * 2, 0));
+		pos += Vector3.Scale(Vector3.down, new Vector3(0, _tunnelRadius * 2, 0));
 		
 		GameObject obst;
 		
-		obst = Instantiate(_elements.DynamicObject, _pos, Quaternion.identity) as GameObject;
+		obst = Instantiate(_elements.DynamicObject, pos, Quaternion.identity) as GameObject;
 		obst.transform.RotateAround(Vector3.zero, Vector3.forward, tp.Rotation);
 		obst.SendMessage("SetPlayerLink", TunnelController.Player);
 		_obstacles.Add(obst);
@@ -377,13 +373,13 @@ public class TunnelZoneNew : MonoBehaviour {
 	
 	void CreateEssence(TPoint tp) {
 		
-		GameObject Essence = (GameObject) Instantiate(_elements.Collectible);
+		GameObject essence = (GameObject) Instantiate(_elements.Collectible);
 		
 		
-		Essence.transform.position = _spawnPos + new Vector3(0,-(_playerRadius), tp.Position);
+		essence.transform.position = _spawnPos + new Vector3(0,-(_playerRadius), tp.Position);
 		
-		Essence.transform.RotateAround(Vector3.zero, Vector3.forward, tp.Rotation);
-		_essence.Add(Essence);
+		essence.transform.RotateAround(Vector3.zero, Vector3.forward, tp.Rotation);
+		_essence.Add(essence);
 	}
 	
 	// Set Zone Elements
