@@ -33,24 +33,24 @@ public class MusicManager : MonoBehaviour
 		switch (TunnelController.CurrentZones[1])
 		{
 			case 1:
-				musicSources[0].volume = 1.0f;
+				musicSources[0].volume = musicMax;
 				currentTube = 1;
 				break;
 			case 2:
-				musicSources[1].volume = 1.0f;
+				musicSources[1].volume = musicMax;
 				currentTube = 2;
 				break;
 			case 3:
-				musicSources[2].volume = 1.0f;
+				musicSources[2].volume = musicMax;
 				currentTube = 3;
 				break;
 			case 4:
-				musicSources[3].volume = 1.0f;
+				musicSources[3].volume = musicMax;
 				currentTube = 4;
 				break;
 			default:
 				print ("shouldn't get in here"); 
-				musicSources[0].volume = 1.0f;
+				musicSources[0].volume = musicMax;
 				currentTube = 1;
 				break;
 		}
@@ -73,7 +73,7 @@ public class MusicManager : MonoBehaviour
 		if (t >= musicMax)
 		{
 			currentTube = TunnelController.CurrentZones[1];
-			newAudio.volume = 1f;
+			newAudio.volume = musicMax;
 			currentAudio.volume = 0f;
 			t = 0;
 			return false; //not fading

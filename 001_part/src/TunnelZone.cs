@@ -603,8 +603,8 @@ public class TunnelZone : MonoBehaviour {
 		//origin = tp + spawnPos
 		r.origin = Vector3.zero 
 			+ _spawnPos
-			+ new Vector3(Mathf.Cos((270 - tp.Rotation) * (Mathf.PI/180)) * -_playerRadius * 1.5f,
-				Mathf.Sin((270 - tp.Rotation) * (Mathf.PI/180)) * _playerRadius * 1.5f,
+			+ new Vector3(Mathf.Cos((270 - tp.Rotation) * Mathf.Deg2Rad) * -_playerRadius * 1.5f,
+				Mathf.Sin((270 - tp.Rotation) * Mathf.Deg2Rad) * _playerRadius * 1.5f,
 				tp.Position);
 		
 		
